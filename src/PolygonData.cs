@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Selmevex.Core.Framework;
+using Selmevex.Core.Framework.Utility.Math;
 
 namespace QuanoNia 
 {
@@ -149,7 +150,7 @@ namespace QuanoNia
                         int m1 = vertexData.addVertex(coord1.x, coord1.y);    // add new old coord.
                         aPolygon.addLine(m0, m1);
                     }
-                    else if (ypos0 < 0.0d && ypos1 > 0.0d)
+                    else if (ypos0 <= 0.0d && ypos1 > 0.0d)
                     {
                         int m0 = vertexData.addVertex(coord0.x, coord0.y);    // add new old coord.
                         int m1 = vertexData.addVertexIntersection(coord0, coord1, A, B, C);  // add new intersection coord.
@@ -172,7 +173,7 @@ namespace QuanoNia
                             }
                         }
                     }
-                    else if (ypos0 > 0.0d && ypos1 < 0.0d)
+                    else if (ypos0 > 0.0d && ypos1 <= 0.0d)
                     {
                         int m0 = vertexData.addVertexIntersection(coord0, coord1, A, B, C); // add new intersection coord.
                         int m1 = vertexData.addVertex(coord1.x, coord1.y);    // add new old coord.
@@ -313,6 +314,419 @@ namespace QuanoNia
                 while (index0 != -1);
             }
             return capPolys; // cap polygon.
+        }
+
+        /// <summary>
+        /// Tessellate the closed outlines of capPolygons. The triangles cover the region that the 
+        /// outlines enclose by the even-odd rule (an outline inside another is a hole), are all 
+        /// counter-clockwise and have their corners only at the outlines' corners.
+        /// </summary>
+        /// <returns>The triangles, in the XY plane.</returns>
+        public CapOutData tessellate()
+        {
+            CapOutData capOutData = new CapOutData(new Vector3d(0.0, 0.0, 1.0));
+            List<List<int>> loops = outlineLoops();
+            int[] depth = new int[loops.Count];
+            for (int i = 0; i < loops.Count; i++)
+            {
+                for (int j = 0; j < loops.Count; j++)
+                {
+                    if (j != i && contains(loops[j], loops[i]))
+                    {
+                        depth[i]++;
+                    }
+                }
+            }
+            for (int i = 0; i < loops.Count; i++)
+            {
+                if (depth[i] % 2 == 0)
+                {
+                    List<int> ring = oriented(loops[i], true);
+                    List<List<int>> holes = new List<List<int>>();
+                    for (int j = 0; j < loops.Count; j++)
+                    {
+                        if (depth[j] == depth[i] + 1 && contains(ring, loops[j]))
+                        {
+                            holes.Add(oriented(loops[j], false));
+                        }
+                    }
+                    holes.Sort((hole0, hole1) => maxX(hole1).CompareTo(maxX(hole0)));
+                    foreach (List<int> hole in holes)
+                    {
+                        bridgeHole(ring, hole);
+                    }
+                    clipEars(ring, capOutData);
+                }
+            }
+            return capOutData;
+        }
+
+        /// <summary>
+        /// The closed loops of the outline edges that the outlines cover an odd number of times, 
+        /// once the edges are split at the corners that lie on them. Where several loops meet at a 
+        /// corner, each turns to the next edge counter-clockwise, so that they touch but never cross.
+        /// </summary>
+        /// <returns>The loops, as vertex indices.</returns>
+        private List<List<int>> outlineLoops()
+        {
+            HashSet<int> corners = new HashSet<int>();
+            foreach (CapPolygon polygon in capPolygons.polygonList)
+            {
+                corners.UnionWith(polygon.indices);
+            }
+            Dictionary<int, List<int>> edges = new Dictionary<int, List<int>>();
+            foreach (CapPolygon polygon in capPolygons.polygonList)
+            {
+                for (int n = 0; n < polygon.indices.Count; n++)
+                {
+                    int i0 = polygon.indices[n];
+                    int i1 = polygon.indices[(n + 1) % polygon.indices.Count];
+                    Coord2d c0 = vertexData.getVertex(i0);
+                    Coord2d c1 = vertexData.getVertex(i1);
+                    List<int> onEdge = new List<int>();
+                    foreach (int i in corners)
+                    {
+                        if (i != i0 && i != i1 && onSegment(c0, c1, vertexData.getVertex(i)))
+                        {
+                            onEdge.Add(i);
+                        }
+                    }
+                    onEdge.Sort((j0, j1) => distance(c0, vertexData.getVertex(j0)).CompareTo(distance(c0, vertexData.getVertex(j1))));
+                    onEdge.Add(i1);
+                    foreach (int i in onEdge)
+                    {
+                        if (i0 != i)
+                        {
+                            toggleEdge(edges, i0, i);
+                            toggleEdge(edges, i, i0);
+                        }
+                        i0 = i;
+                    }
+                }
+            }
+            List<List<int>> loops = new List<List<int>>();
+            foreach (int start in edges.Keys)
+            {
+                while (edges[start].Count > 0)
+                {
+                    // the first edge stays at start until the loop closes through it.
+                    int first = edges[start][0];
+                    edges[first].Remove(start);
+                    List<int> loop = new List<int>();
+                    loop.Add(start);
+                    int previous = start;
+                    int current = first;
+                    while (true)
+                    {
+                        int next = nextCounterClockwise(current, previous, edges[current]);
+                        if (next == -1)
+                        {
+                            break;
+                        }
+                        edges[current].Remove(next);
+                        if (current == start && next == first)
+                        {
+                            break;
+                        }
+                        loop.Add(current);
+                        edges[next].Remove(current);
+                        previous = current;
+                        current = next;
+                    }
+                    loops.Add(loop);
+                }
+            }
+            return loops;
+        }
+
+        /// <summary>
+        /// Add a connection to a list of edges, or take it out when it is there already: an edge 
+        /// covered twice cancels out.
+        /// </summary>
+        private static void toggleEdge(Dictionary<int, List<int>> edges, int from, int to)
+        {
+            List<int> toList;
+            if (!edges.TryGetValue(from, out toList))
+            {
+                toList = new List<int>();
+                edges.Add(from, toList);
+            }
+            if (!toList.Remove(to))
+            {
+                toList.Add(to);
+            }
+        }
+
+        /// <summary>
+        /// Of the given corners, the first one counter-clockwise from the direction back to the 
+        /// previous corner.
+        /// </summary>
+        /// <returns>Index of the corner, or -1 when there is none.</returns>
+        private int nextCounterClockwise(int current, int previous, List<int> candidates)
+        {
+            Coord2d c = vertexData.getVertex(current);
+            Coord2d p = vertexData.getVertex(previous);
+            double back = Math.Atan2(p.y - c.y, p.x - c.x);
+            int best = -1;
+            double bestTurn = double.MaxValue;
+            foreach (int candidate in candidates)
+            {
+                Coord2d w = vertexData.getVertex(candidate);
+                double turn = Math.Atan2(w.y - c.y, w.x - c.x) - back;
+                if (turn <= 0.0)
+                {
+                    turn += 2.0 * Math.PI;
+                }
+                if (turn < bestTurn)
+                {
+                    bestTurn = turn;
+                    best = candidate;
+                }
+            }
+            return best;
+        }
+
+        /// <summary>
+        /// Whether a loop holds the middle of another loop's first edge.
+        /// </summary>
+        private bool contains(List<int> loop, List<int> other)
+        {
+            Coord2d p0 = vertexData.getVertex(other[0]);
+            Coord2d p1 = vertexData.getVertex(other[1]);
+            double x = (p0.x + p1.x) * 0.5;
+            double y = (p0.y + p1.y) * 0.5;
+            bool inside = false;
+            for (int n = 0, m = loop.Count - 1; n < loop.Count; m = n++)
+            {
+                Coord2d a = vertexData.getVertex(loop[m]);
+                Coord2d b = vertexData.getVertex(loop[n]);
+                if ((a.y > y) != (b.y > y) && x < a.x + (y - a.y) * (b.x - a.x) / (b.y - a.y))
+                {
+                    inside = !inside;
+                }
+            }
+            return inside;
+        }
+
+        /// <summary>
+        /// Turn a loop counter-clockwise or clockwise.
+        /// </summary>
+        private List<int> oriented(List<int> loop, bool counterClockwise)
+        {
+            double area = 0.0;
+            for (int n = 0, m = loop.Count - 1; n < loop.Count; m = n++)
+            {
+                Coord2d a = vertexData.getVertex(loop[m]);
+                Coord2d b = vertexData.getVertex(loop[n]);
+                area += a.x * b.y - b.x * a.y;
+            }
+            if (area > 0.0 != counterClockwise)
+            {
+                loop.Reverse();
+            }
+            return loop;
+        }
+
+        private double maxX(List<int> loop)
+        {
+            double max = double.MinValue;
+            foreach (int i in loop)
+            {
+                max = Math.Max(max, vertexData.getVertex(i).x);
+            }
+            return max;
+        }
+
+        /// <summary>
+        /// Join a clockwise hole into a counter-clockwise ring by a bridge from the hole's 
+        /// rightmost corner to a corner of the ring that it sees.
+        /// </summary>
+        private void bridgeHole(List<int> ring, List<int> hole)
+        {
+            int m = 0;
+            for (int n = 1; n < hole.Count; n++)
+            {
+                if (vertexData.getVertex(hole[n]).x > vertexData.getVertex(hole[m]).x)
+                {
+                    m = n;
+                }
+            }
+            Coord2d pm = vertexData.getVertex(hole[m]);
+            // the nearest crossing of the ring with the ray from pm towards +x.
+            int bridge = -1;
+            double nearest = double.MaxValue;
+            for (int k = 0; k < ring.Count; k++)
+            {
+                int k1 = (k + 1) % ring.Count;
+                Coord2d a = vertexData.getVertex(ring[k]);
+                Coord2d b = vertexData.getVertex(ring[k1]);
+                if ((a.y <= pm.y) != (b.y <= pm.y))
+                {
+                    double x = a.x + (pm.y - a.y) * (b.x - a.x) / (b.y - a.y);
+                    if (x >= pm.x && x < nearest)
+                    {
+                        nearest = x;
+                        bridge = a.y == pm.y || (b.y != pm.y && a.x > b.x) ? k : k1;
+                    }
+                }
+            }
+            if (bridge == -1)
+            {
+                return;
+            }
+            // the corner in the triangle pm, crossing, bridge that is closest to the ray.
+            Coord2d crossing = new Coord2d(nearest, pm.y);
+            Coord2d candidate = vertexData.getVertex(ring[bridge]);
+            double bestTan = double.MaxValue;
+            double bestDistance = double.MaxValue;
+            for (int k = 0; k < ring.Count; k++)
+            {
+                Coord2d p = vertexData.getVertex(ring[k]);
+                if (p.x > pm.x && inTriangle(pm, crossing, candidate, p) && locallyInside(ring, k, hole[m]))
+                {
+                    double tan = Math.Abs(p.y - pm.y) / (p.x - pm.x);
+                    if (tan < bestTan || (tan == bestTan && distance(pm, p) < bestDistance))
+                    {
+                        bestTan = tan;
+                        bestDistance = distance(pm, p);
+                        bridge = k;
+                    }
+                }
+            }
+            List<int> splice = new List<int>();
+            for (int n = 0; n <= hole.Count; n++)
+            {
+                splice.Add(hole[(m + n) % hole.Count]);
+            }
+            splice.Add(ring[bridge]);
+            ring.InsertRange(bridge + 1, splice);
+        }
+
+        /// <summary>
+        /// Whether a corner lies in the inner angle of a counter-clockwise ring at position k.
+        /// </summary>
+        private bool locallyInside(List<int> ring, int k, int corner)
+        {
+            Coord2d a = vertexData.getVertex(ring[(k + ring.Count - 1) % ring.Count]);
+            Coord2d v = vertexData.getVertex(ring[k]);
+            Coord2d b = vertexData.getVertex(ring[(k + 1) % ring.Count]);
+            Coord2d p = vertexData.getVertex(corner);
+            if (side(a, v, b) >= 0.0)
+            {
+                return side(v, b, p) >= 0.0 && side(a, v, p) >= 0.0;
+            }
+            return side(v, b, p) >= 0.0 || side(a, v, p) >= 0.0;
+        }
+
+        /// <summary>
+        /// Cut ears off a counter-clockwise ring until it is used up, and add them as triangles.
+        /// </summary>
+        private void clipEars(List<int> ring, CapOutData capOutData)
+        {
+            int i = 0;
+            int stalled = 0;
+            while (ring.Count > 2 && stalled <= ring.Count)
+            {
+                int n = ring.Count;
+                i %= n;
+                int prev = ring[(i + n - 1) % n];
+                int next = ring[(i + 1) % n];
+                if (ring[i] == next || prev == next || isEar(ring, i))
+                {
+                    // a repeated corner, the tip of a spike of zero width, or an ear.
+                    if (ring[i] != next && prev != next)
+                    {
+                        foreach (int corner in new int[] { prev, ring[i], next })
+                        {
+                            Coord2d c = vertexData.getVertex(corner);
+                            capOutData.triangleCoords.Add(new Vector3d(c.x, c.y, 0.0));
+                        }
+                    }
+                    ring.RemoveAt(i);
+                    i = (i + n - 2) % (n - 1);
+                    stalled = 0;
+                }
+                else
+                {
+                    i++;
+                    stalled++;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the corner at position i of a counter-clockwise ring is strictly convex, with no 
+        /// other corner in or on its triangle and no edge crossing the diagonal that cuts it off 
+        /// (an edge from another visit of a corner that the ring passes twice).
+        /// </summary>
+        private bool isEar(List<int> ring, int i)
+        {
+            int n = ring.Count;
+            int prev = ring[(i + n - 1) % n];
+            int next = ring[(i + 1) % n];
+            Coord2d a = vertexData.getVertex(prev);
+            Coord2d v = vertexData.getVertex(ring[i]);
+            Coord2d b = vertexData.getVertex(next);
+            if (side(a, b, v) > -1e-12)
+            {
+                return false;
+            }
+            for (int k = 0; k < n; k++)
+            {
+                int corner = ring[k];
+                Coord2d c = vertexData.getVertex(corner);
+                Coord2d d = vertexData.getVertex(ring[(k + 1) % n]);
+                if ((corner != prev && corner != ring[i] && corner != next && inTriangle(a, v, b, c))
+                    || (apart(side(a, b, c), side(a, b, d)) && apart(side(c, d, a), side(c, d, b))))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Whether p lies in or on the triangle abc (either orientation), within 1e-12.
+        /// </summary>
+        private static bool inTriangle(Coord2d a, Coord2d b, Coord2d c, Coord2d p)
+        {
+            double d0 = side(a, b, p);
+            double d1 = side(b, c, p);
+            double d2 = side(c, a, p);
+            return !((d0 < -1e-12 || d1 < -1e-12 || d2 < -1e-12) && (d0 > 1e-12 || d1 > 1e-12 || d2 > 1e-12));
+        }
+
+        /// <summary>
+        /// Whether two signed distances lie on opposite sides of a line, both farther than 1e-12.
+        /// </summary>
+        private static bool apart(double d0, double d1)
+        {
+            return (d0 > 1e-12 && d1 < -1e-12) || (d0 < -1e-12 && d1 > 1e-12);
+        }
+
+        /// <summary>
+        /// Whether p lies on the segment c0 c1 between its ends, within 1e-12.
+        /// </summary>
+        private static bool onSegment(Coord2d c0, Coord2d c1, Coord2d p)
+        {
+            double dx = c1.x - c0.x;
+            double dy = c1.y - c0.y;
+            double t = (p.x - c0.x) * dx + (p.y - c0.y) * dy;
+            return t > 0.0 && t < dx * dx + dy * dy && Math.Abs(side(c0, c1, p)) < 1e-12;
+        }
+
+        /// <summary>
+        /// Signed distance of q from the line through o and p, positive on its left.
+        /// </summary>
+        private static double side(Coord2d o, Coord2d p, Coord2d q)
+        {
+            double length = distance(o, p);
+            return length > 0.0 ? ((p.x - o.x) * (q.y - o.y) - (p.y - o.y) * (q.x - o.x)) / length : 0.0;
+        }
+
+        private static double distance(Coord2d c0, Coord2d c1)
+        {
+            return Math.Sqrt((c1.x - c0.x) * (c1.x - c0.x) + (c1.y - c0.y) * (c1.y - c0.y));
         }
 
         /// <summary>

@@ -37,8 +37,8 @@ namespace QuanoNia
                 if (aPolygon.Count > 1) // the polygon has more than 1 vertices
                 {
                     i0 = 0;
-                    lastX = 0;
-                    lastY = 0;
+                    lastX = aPolygon[0].X;
+                    lastY = aPolygon[0].Y;
                     for (n = 0; n < aPolygon.Count; n++)
                     {
                         currX = aPolygon[n].X;
