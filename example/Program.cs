@@ -24,8 +24,14 @@ for (int i = 0; i < c.Count; i += 3)
     double nx = ay * bz - az * by, ny = az * bx - ax * bz, nz = ax * by - ay * bx;
     area += Math.Sqrt(nx * nx + ny * ny + nz * nz) / 2.0;
 }
+double offPlane = 0.0;
+foreach (Vector3d p in c)
+{
+    offPlane = Math.Max(offPlane, Math.Abs((p.X - 1.0) + (p.Y - 2.0) + (p.Z - 3.0)) / Math.Sqrt(3.0));
+}
 Console.WriteLine($"triangles: {c.Count / 3}");
 Console.WriteLine($"total area: {area:F6} (square 16 less hole 4 = 12)");
+Console.WriteLine($"largest distance of a corner from the plane: {offPlane:E1}");
 for (int i = 0; i < Math.Min(6, c.Count); i++)
 {
     Console.WriteLine($"corner {i}: ({c[i].X:F4}, {c[i].Y:F4}, {c[i].Z:F4})");
