@@ -28,16 +28,10 @@ namespace QuanoNia
         /// </summary>
         public HashSet<UniqueCoord2d> vertexData;
 
-        /// <summary>
-        /// Index of each corner in vertexDataList.
-        /// </summary>
-        private Dictionary<UniqueCoord2d, int> vertexIndex;
-
         public UniqueVertexData()
         {
             vertexDataList = new List<UniqueCoord2d>();
             vertexData = new HashSet<UniqueCoord2d>();
-            vertexIndex = new Dictionary<UniqueCoord2d, int>();
         }
 
         /// <summary>
@@ -49,11 +43,10 @@ namespace QuanoNia
         public int addVertex(double x, double y)
         {
             UniqueCoord2d newCoord = new UniqueCoord2d(x, y);
-            int index;
-            if (!vertexIndex.TryGetValue(newCoord, out index))
+            int index = vertexDataList.IndexOf(newCoord);
+            if (index == -1)
             {
                 index = vertexDataList.Count;
-                vertexIndex.Add(newCoord, index);
                 vertexDataList.Add(newCoord);
             }
             return index;
