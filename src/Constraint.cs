@@ -83,6 +83,8 @@ namespace QuanoNia
           this.constraintTopRight.addConstraint(this.constraintTopRight.polygonDataLeaf, transitionInfo, depth + 1, doRefine);
           return;
         }
+        else
+          return;
       }
       double minX = this.min.x;
       double maxX = this.max.x;

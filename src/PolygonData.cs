@@ -211,7 +211,7 @@ namespace QuanoNia
                     crossings = cuttingPoints.GetDescendingCrossingArray();
                     break;
                 default:
-                    crossings = null;
+                    crossings = new double[0];
                     break;
             }
             index = 0;

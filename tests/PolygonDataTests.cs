@@ -60,6 +60,25 @@ namespace QuanoNia.Tests
         }
 
         [Fact]
+        public void chopWithoutADirectionKeepsTheLinesBelowTheCutAndAddsNoCutLine()
+        {
+            CapInData capInData = new CapInData();
+            capInData.polygons.Add(SGTessellatorManagedTests.outline(0, 0, 2, 0, 2, 2, 0, 2));
+            PolygonData polygonData = new PolygonData();
+            polygonData.addCapInData(capInData);
+
+            PolygonData part = new PolygonData();
+            part.chopPolygonData(polygonData, new Coord2d(0, 1), new Coord2d(2, 1), (ChopType)4, null);
+
+            Polygon polygon = part.getPolygon(0);
+            List<(double, double)> lineYs = Enumerable.Range(0, polygon.lineNum()).Select(polygon.getLine).Select(line =>
+                (part.vertexData.getVertex(line.StartIndex).y, part.vertexData.getVertex(line.EndIndex).y)).ToList();
+            Assert.Contains((1.0, 0.0), lineYs);
+            Assert.All(lineYs, ys => Assert.True(ys.Item1 <= 1.0 && ys.Item2 <= 1.0 && ys != (1.0, 1.0)));
+            Assert.NotNull(part.capPolygons);
+        }
+
+        [Fact]
         public void uniquePolygonDataSkipsARepeatedCorner()
         {
             CapInData capInData = new CapInData();
