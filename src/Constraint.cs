@@ -395,7 +395,7 @@ namespace QuanoNia
         Vector3d triangleCoord1 = capOutData.triangleCoords[index];
         Vector3d triangleCoord2 = capOutData.triangleCoords[index + 1];
         Vector3d triangleCoord3 = capOutData.triangleCoords[index + 2];
-        if (Module1.ws(triangleCoord1, triangleCoord2, triangleCoord3) > 0.0)
+        if (Geometry.signedArea(triangleCoord1, triangleCoord2, triangleCoord3) > 0.0)
         {
           result.triangleCoords.Add(triangleCoord1);
           result.triangleCoords.Add(triangleCoord2);
@@ -436,7 +436,7 @@ namespace QuanoNia
         Vector3d triangleCoord1 = capOutData.triangleCoords[index];
         Vector3d triangleCoord2 = capOutData.triangleCoords[index + 1];
         Vector3d triangleCoord3 = capOutData.triangleCoords[index + 2];
-        double area = Module1.ws(triangleCoord1, triangleCoord2, triangleCoord3);
+        double area = Geometry.signedArea(triangleCoord1, triangleCoord2, triangleCoord3);
         double edge1X = triangleCoord2.X - triangleCoord1.X;
         double edge1Y = triangleCoord2.Y - triangleCoord1.Y;
         double edge2X = triangleCoord3.X - triangleCoord2.X;

@@ -31,7 +31,7 @@ namespace QuanoNia.Tests
             List<double> areas = new List<double>();
             for (int i = 0; i < capOutData.triangleCoords.Count; i += 3)
             {
-                areas.Add(Module1.ws(capOutData.triangleCoords[i], capOutData.triangleCoords[i + 1], capOutData.triangleCoords[i + 2]));
+                areas.Add(Geometry.signedArea(capOutData.triangleCoords[i], capOutData.triangleCoords[i + 1], capOutData.triangleCoords[i + 2]));
             }
             Assert.All(areas, a => Assert.True(a > 0.0));
             Assert.Equal(area, areas.Sum(), 9);
