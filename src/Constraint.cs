@@ -21,13 +21,13 @@ namespace QuanoNia
     public Constraint(Coord2d min, Coord2d max)
     {
       this.isLeaf = false;
-      this.capOutDataLeaf = (CapOutData) null;
+      this.capOutDataLeaf = null;
       this.min = min;
       this.max = max;
-      this.constraintBottomLeft = (Constraint) null;
-      this.constraintBottomRight = (Constraint) null;
-      this.constraintTopLeft = (Constraint) null;
-      this.constraintTopRight = (Constraint) null;
+      this.constraintBottomLeft = null;
+      this.constraintBottomRight = null;
+      this.constraintTopLeft = null;
+      this.constraintTopRight = null;
     }
 
     public CapOutData getCapOutData(CapInData capInData)

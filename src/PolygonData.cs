@@ -156,7 +156,7 @@ namespace QuanoNia
                         int m1 = vertexData.addVertexIntersection(coord0, coord1, A, B, C);  // add new intersection coord.
                         aPolygon.addLine(m0, m1);
                         Coord2d c1 = vertexData.getVertex(m1);
-                        if (chopType >= 0)
+                        if (chopType >= ChopType.NegativeX)
                         {
                             double pos = c1.x;
                             if (chopType > ChopType.PositiveX)
@@ -179,7 +179,7 @@ namespace QuanoNia
                         int m1 = vertexData.addVertex(coord1.x, coord1.y);    // add new old coord.
                         aPolygon.addLine(m0, m1);
                         Coord2d c0 = vertexData.getVertex(m0);
-                        if (chopType >= 0)
+                        if (chopType >= ChopType.NegativeX)
                         {
                             double pos = c0.x;
                             if (chopType > ChopType.PositiveX)
@@ -226,7 +226,7 @@ namespace QuanoNia
                     ypos = crossings[index + 1];
                     int i1 = 0;
                     int i2 = 0;
-                    if (chopType >= 0)
+                    if (chopType >= ChopType.NegativeX)
                     {
                         if (chopType > ChopType.PositiveX)
                         {
