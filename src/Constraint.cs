@@ -219,8 +219,7 @@ namespace QuanoNia
       if (this.isLeaf)
       {
         this.capOutDataLeafWithTransitions = new CapOutData(this.capOutDataLeaf.planeNormal);
-        int coordIndex = 0;
-        for (int coordCount = this.capOutDataLeaf.triangleCoords.Count; coordIndex < coordCount; coordIndex += 3)
+        for (int coordIndex = 0; coordIndex < this.capOutDataLeaf.triangleCoords.Count; coordIndex += 3)
         {
           Vector3d triangleCoord1 = this.capOutDataLeaf.triangleCoords[coordIndex];
           Vector3d triangleCoord2 = this.capOutDataLeaf.triangleCoords[coordIndex + 1];
@@ -228,30 +227,24 @@ namespace QuanoNia
           CapPolygon capPolygon = new CapPolygon();
           int firstIndex = this.polygonDataLeaf.vertexData.addVertex(triangleCoord1.X, triangleCoord1.Y);
           capPolygon.indices.Add(firstIndex);
-          int secondIndex = this.polygonDataLeaf.vertexData.addVertex(triangleCoord2.X, triangleCoord2.Y);
-          capPolygon.indices.Add(secondIndex);
-          int thirdIndex = this.polygonDataLeaf.vertexData.addVertex(triangleCoord3.X, triangleCoord3.Y);
-          capPolygon.indices.Add(thirdIndex);
+          capPolygon.indices.Add(this.polygonDataLeaf.vertexData.addVertex(triangleCoord2.X, triangleCoord2.Y));
+          capPolygon.indices.Add(this.polygonDataLeaf.vertexData.addVertex(triangleCoord3.X, triangleCoord3.Y));
           capPolygon.indices.Add(firstIndex);
           List<int> indices = capPolygon.indices;
           CapPolygon outline = new CapPolygon();
-          int lastIndex = indices[indices.Count - 1];
-          Coord2d previous = this.polygonDataLeaf.vertexData.getVertex(lastIndex);
+          Coord2d previous = this.polygonDataLeaf.vertexData.getVertex(indices[indices.Count - 1]);
           int previousPoint = this.transitionPoint(previous);
           int lastAdded = -1;
-          int i = 0;
-          for (int indexCount = indices.Count; i < indexCount; ++i)
+          for (int i = 0; i < indices.Count; ++i)
           {
-            int vertexIndex = indices[i];
-            Coord2d current = this.polygonDataLeaf.vertexData.getVertex(vertexIndex);
+            Coord2d current = this.polygonDataLeaf.vertexData.getVertex(indices[i]);
             int currentPoint = this.transitionPoint(current);
             if ((previousPoint == 5 || previousPoint == 7 || previousPoint == 1) && (currentPoint == 5 || currentPoint == 7 || currentPoint == 1))
             {
               double fromY = previous.y;
               double toY = current.y;
               List<double> directedTransitions = fromY < toY ? transitionInfo.getAscendingVerticalTransitions(this.min.x, fromY, toY) : transitionInfo.getDescendingVerticalTransitions(this.min.x, fromY, toY);
-              int j = 0;
-              for (int transitionCount = directedTransitions.Count; j < transitionCount; ++j)
+              for (int j = 0; j < directedTransitions.Count; ++j)
               {
                 int added = this.polygonDataLeaf.vertexData.addVertex(this.min.x, directedTransitions[j]);
                 if (added != lastAdded)
@@ -264,8 +257,7 @@ namespace QuanoNia
               double fromY = previous.y;
               double toY = current.y;
               List<double> directedTransitions = fromY < toY ? transitionInfo.getAscendingVerticalTransitions(this.max.x, fromY, toY) : transitionInfo.getDescendingVerticalTransitions(this.max.x, fromY, toY);
-              int j = 0;
-              for (int transitionCount = directedTransitions.Count; j < transitionCount; ++j)
+              for (int j = 0; j < directedTransitions.Count; ++j)
               {
                 int added = this.polygonDataLeaf.vertexData.addVertex(this.max.x, directedTransitions[j]);
                 if (added != lastAdded)
@@ -278,8 +270,7 @@ namespace QuanoNia
               double fromX = previous.x;
               double toX = current.x;
               List<double> directedTransitions = fromX < toX ? transitionInfo.getAscendingHorizontalTransitions(this.min.y, fromX, toX) : transitionInfo.getDescendingHorizontalTransitions(this.min.y, fromX, toX);
-              int j = 0;
-              for (int transitionCount = directedTransitions.Count; j < transitionCount; ++j)
+              for (int j = 0; j < directedTransitions.Count; ++j)
               {
                 int added = this.polygonDataLeaf.vertexData.addVertex(directedTransitions[j], this.min.y);
                 if (added != lastAdded)
@@ -296,8 +287,7 @@ namespace QuanoNia
                 directedTransitions = transitionInfo.getAscendingHorizontalTransitions(this.max.y, fromX, toX);
               else
                 directedTransitions = transitionInfo.getDescendingHorizontalTransitions(this.max.y, fromX, toX);
-              int j = 0;
-              for (int transitionCount = directedTransitions.Count; j < transitionCount; ++j)
+              for (int j = 0; j < directedTransitions.Count; ++j)
               {
                 int added = this.polygonDataLeaf.vertexData.addVertex(directedTransitions[j], this.max.y);
                 if (added != lastAdded)
@@ -325,15 +315,12 @@ namespace QuanoNia
           {
             double centerX = (triangleCoord3.X + (triangleCoord2.X + triangleCoord1.X)) / 3.0;
             double centerY = (triangleCoord3.Y + (triangleCoord2.Y + triangleCoord1.Y)) / 3.0;
-            int lastOutlineIndex = outline.indices[outline.indices.Count - 1];
-            Coord2d lastVertex = this.polygonDataLeaf.vertexData.getVertex(lastOutlineIndex);
+            Coord2d lastVertex = this.polygonDataLeaf.vertexData.getVertex(outline.indices[outline.indices.Count - 1]);
             double prevX = lastVertex.x;
             double prevY = lastVertex.y;
-            int k = 0;
-            for (int outlineCount = outline.indices.Count; k < outlineCount; ++k)
+            for (int k = 0; k < outline.indices.Count; ++k)
             {
-              int outlineIndex = outline.indices[k];
-              Coord2d vertex = this.polygonDataLeaf.vertexData.getVertex(outlineIndex);
+              Coord2d vertex = this.polygonDataLeaf.vertexData.getVertex(outline.indices[k]);
               double nextX = vertex.x;
               double nextY = vertex.y;
               this.capOutDataLeafWithTransitions.triangleCoords.Add(new Vector3d(centerX, centerY, 0.0));
@@ -357,13 +344,10 @@ namespace QuanoNia
 
     private int transitionPoint(Coord2d coord)
     {
-      double minX = this.min.x;
-      double minY = this.min.y;
-      double maxY = this.max.y;
-      double distMinX = Math.Abs(coord.x - minX);
+      double distMinX = Math.Abs(coord.x - this.min.x);
       double distMaxX = Math.Abs(coord.x - this.max.x);
-      double distMinY = Math.Abs(coord.y - minY);
-      double distMaxY = Math.Abs(coord.y - maxY);
+      double distMinY = Math.Abs(coord.y - this.min.y);
+      double distMaxY = Math.Abs(coord.y - this.max.y);
       return distMinX < 1E-12 && distMinY < 1E-12 ? 5 : (distMaxX < 1E-12 && distMinY < 1E-12 ? 6 : (distMinX < 1E-12 && distMaxY < 1E-12 ? 7 : (distMaxX < 1E-12 && distMaxY < 1E-12 ? 8 : (distMinX < 1E-12 ? 1 : (distMaxX < 1E-12 ? 2 : (distMinY < 1E-12 ? 3 : (distMaxY < 1E-12 ? 4 : 0)))))));
     }
 
@@ -371,8 +355,7 @@ namespace QuanoNia
     {
       if (this.isLeaf)
       {
-        int index = 0;
-        for (int count = this.capOutDataLeafWithTransitions.triangleCoords.Count; index < count; ++index)
+        for (int index = 0; index < this.capOutDataLeafWithTransitions.triangleCoords.Count; ++index)
         {
           allCapOutData.triangleCoords.Add(this.capOutDataLeafWithTransitions.triangleCoords[index]);
         }
@@ -389,8 +372,7 @@ namespace QuanoNia
     private CapOutData removeTrianglesWithZeroArea(CapOutData capOutData)
     {
       CapOutData result = new CapOutData(capOutData.planeNormal);
-      int index = 0;
-      for (int count = capOutData.triangleCoords.Count; index < count; index += 3)
+      for (int index = 0; index < capOutData.triangleCoords.Count; index += 3)
       {
         Vector3d triangleCoord1 = capOutData.triangleCoords[index];
         Vector3d triangleCoord2 = capOutData.triangleCoords[index + 1];
@@ -413,8 +395,7 @@ namespace QuanoNia
       double top,
       TransitionInfo transitionInfo)
     {
-      int index = 0;
-      for (int count = capOutData.triangleCoords.Count; index < count; ++index)
+      for (int index = 0; index < capOutData.triangleCoords.Count; ++index)
       {
         Vector3d triangleCoord = capOutData.triangleCoords[index];
         if (Math.Abs(triangleCoord.X - left) < 1E-12)
@@ -430,8 +411,7 @@ namespace QuanoNia
 
     private bool noLongSkinnyTriangles(CapOutData capOutData)
     {
-      int index = 0;
-      for (int count = capOutData.triangleCoords.Count; index < count; index += 3)
+      for (int index = 0; index < capOutData.triangleCoords.Count; index += 3)
       {
         Vector3d triangleCoord1 = capOutData.triangleCoords[index];
         Vector3d triangleCoord2 = capOutData.triangleCoords[index + 1];

@@ -85,12 +85,10 @@ namespace QuanoNia
       min.y = double.MaxValue;
       max.x = double.MinValue;
       max.y = double.MinValue;
-      int polygonIndex = 0;
-      for (int polygonCount = capInData.polygons.Count; polygonIndex < polygonCount; ++polygonIndex)
+      for (int polygonIndex = 0; polygonIndex < capInData.polygons.Count; ++polygonIndex)
       {
         List<Vector3d> polygon = capInData.polygons[polygonIndex];
-        int pointIndex = 0;
-        for (int pointCount = polygon.Count; pointIndex < pointCount; ++pointIndex)
+        for (int pointIndex = 0; pointIndex < polygon.Count; ++pointIndex)
         {
           double x = polygon[pointIndex].X;
           double y = polygon[pointIndex].Y;
